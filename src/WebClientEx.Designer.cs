@@ -1,0 +1,14 @@
+namespace service.nebim.britevan
+{
+    public class WebClientEx: System.Net.WebClient
+    {
+        public int Timeout { get; set; }
+
+        protected override System.Net.WebRequest GetWebRequest(System.Uri address)
+        {
+            var result = base.GetWebRequest(address);
+            result.Timeout = Timeout;
+            return result;
+        }
+    }
+}
