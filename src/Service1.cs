@@ -564,7 +564,7 @@ namespace service.nebim.britevan
                                     {
                                         orderStatus.FirstOrDefault(q => q.platformId == f.platformID && q.apiId == f.apiID).OrderStatusUpdates.Add(new OrderStatusUpdateDTO { siparisId = f.id, siparisDurumu = 5 });
                                     }
-                                    else if (musteriKaydet.Description == "Belge zaten var")
+                                    else if (Convert.ToString(musteriKaydet.Data) == "Belge zaten var")
                                     {
                                         orderStatus.FirstOrDefault(q => q.platformId == f.platformID && q.apiId == f.apiID).OrderStatusUpdates.Add(new OrderStatusUpdateDTO { siparisId = f.id, siparisDurumu = 5 });
                                     }
