@@ -810,28 +810,28 @@ namespace service.nebim.britevan
                                 product.Aktif = true;
                                 //Kategoriler
                                 product.category = new List<service.nebim.britevan.api.item.dto.Category>();
-                                // An unmatched column name leaves the category list empty. Note
-                                // that the names are shifted one place, so "GRUP_KODU" maps to
-                                // ProductAtt01Desc and "KOD_1" to ProductAtt02Desc.
+                                // An unmatched column name leaves the category list empty. The
+                                // names follow the card's codes above, so "GRUP_KODU" maps to
+                                // ProductAtt02Desc and "KOD_1" to ProductAtt03Desc.
                                 switch (nebimUrunKategoriGrupKoduKolonu)
                                 {
                                     case "GRUP_KODU":
-                                        product.category.Add(new service.nebim.britevan.api.item.dto.Category { name = f.First().ProductAtt01Desc, fullName = f.First().ProductAtt01Desc });
-                                        break;
-                                    case "KOD_1":
                                         product.category.Add(new service.nebim.britevan.api.item.dto.Category { name = f.First().ProductAtt02Desc, fullName = f.First().ProductAtt02Desc });
                                         break;
-                                    case "KOD_2":
+                                    case "KOD_1":
                                         product.category.Add(new service.nebim.britevan.api.item.dto.Category { name = f.First().ProductAtt03Desc, fullName = f.First().ProductAtt03Desc });
                                         break;
-                                    case "KOD_3":
+                                    case "KOD_2":
                                         product.category.Add(new service.nebim.britevan.api.item.dto.Category { name = f.First().ProductAtt04Desc, fullName = f.First().ProductAtt04Desc });
                                         break;
-                                    case "KOD_4":
+                                    case "KOD_3":
                                         product.category.Add(new service.nebim.britevan.api.item.dto.Category { name = f.First().ProductAtt05Desc, fullName = f.First().ProductAtt05Desc });
                                         break;
-                                    case "KOD_5":
+                                    case "KOD_4":
                                         product.category.Add(new service.nebim.britevan.api.item.dto.Category { name = f.First().ProductAtt06Desc, fullName = f.First().ProductAtt06Desc });
+                                        break;
+                                    case "KOD_5":
+                                        product.category.Add(new service.nebim.britevan.api.item.dto.Category { name = f.First().ProductAtt07Desc, fullName = f.First().ProductAtt07Desc });
                                         break;
                                     default:
                                         break;
