@@ -901,7 +901,7 @@ namespace service.nebim.britevan
                                             var client = new RestClient(apiItemUrl+ "api/firma/" + apiFirmaKey + "/product/image/upload");
                                             var request = new RestRequest(Method.POST);
                                             request.AddHeader("cache-control", "no-cache");
-                                            request.AddHeader("authorization", "Basic <BASIC_AUTH_TOKEN>");
+                                            request.AddHeader("authorization", "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(apiUserName + ":" + apiPassword)));
                                             request.AddHeader("content-type", "multipart/form-data;");
                                             request.AddFile("photo", file);
                                             request.AddParameter("guid", Guid.NewGuid());

@@ -119,7 +119,8 @@ namespace stubs
                 ["productId"] = productId,
                 ["guid"] = Part("guid").ReadAsStringAsync().Result,
                 ["order"] = Part("order").ReadAsStringAsync().Result,
-                ["file"] = file
+                ["file"] = file,
+                ["authorization"] = request.Headers["Authorization"]
             });
             SaveTable("hub-photos", Photos);
             return (200, Result("success"));

@@ -1,6 +1,8 @@
 using Newtonsoft.Json.Linq;
 using System;
+using System.Configuration;
 using System.Linq;
+using System.Text;
 using Xunit;
 
 namespace service.nebim.britevan.tests
@@ -17,6 +19,8 @@ namespace service.nebim.britevan.tests
                 Assert.Equal(new[] { "TS1001", "PN2002", "GM3003" }, harness.Hub.Products.Keys);
                 var ids = harness.Hub.Products.Values.Select(p => (int)p["id"]).ToArray();
                 Assert.Equal(ids, harness.Hub.Photos.Select(p => (int)p["productId"]));
+                string user = ConfigurationManager.AppSettings["apiUserName"] + ":" + ConfigurationManager.AppSettings["apiPassword"];
+                Assert.All(harness.Hub.Photos, p => Assert.Equal("Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user)), (string)p["authorization"]));
                 var guids = harness.Hub.Products.Values.SelectMany(p => p["stockItem"]).Select(s => Guid.Parse((string)s["ItemGuid"]));
                 Assert.Equal(guids, harness.Hub.PlatformPrices.Values.Select(p => (Guid)p["itemGuid"]));
                 Assert.Contains("\"productSellerCode\": \"TS1001\"", harness.EventLogText());
