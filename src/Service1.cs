@@ -648,6 +648,7 @@ namespace service.nebim.britevan
                 proc.Parameters[0].Name = "date";
                 proc.Parameters[0].Value = date;
 
+                var aktarimBaslangic = DateTime.Now;
                 var nebimSonuc = _stok.StokKartiListesi(proc);
                 if (nebimSonuc.State)
                 {
@@ -959,11 +960,12 @@ namespace service.nebim.britevan
                             Log.LogKaydet(ex.Message, 3001, EventLogEntryType.Error);
                         }
                     });
-                    // The watermark moves forward only when the ERP call succeeded. It moves
-                    // forward even if individual products failed, so a failed card is not retried
-                    // until its ERP row changes again. The format written is "yyyyMMdd HH:mm:ss",
-                    // which is longer than the "yyyyMMdd" default.
-                    iniFile.IniWriteValue("parametre", "stokdate", DateTime.Now.ToString("yyyyMMdd HH:mm:ss"));
+                    // The watermark moves forward only when the ERP call succeeded, to the time the
+                    // ERP was asked, so a row that changed during the run is sent again by the next
+                    // one. It moves forward even if individual products failed, so a failed card is
+                    // not retried until its ERP row changes again. The format written is
+                    // "yyyyMMdd HH:mm:ss", which is longer than the "yyyyMMdd" default.
+                    iniFile.IniWriteValue("parametre", "stokdate", aktarimBaslangic.ToString("yyyyMMdd HH:mm:ss"));
                 }
 
             }
@@ -997,6 +999,7 @@ namespace service.nebim.britevan
                 proc.Parameters[0].Name = "date";
                 proc.Parameters[0].Value = date;
 
+                var aktarimBaslangic = DateTime.Now;
                 var nebimSonuc = _stok.StokKartiListesi(proc);
                 if (nebimSonuc.State)
                 {
@@ -1030,9 +1033,9 @@ namespace service.nebim.britevan
                             }
                         }
                     });
-                    // The watermark is advanced after every row has been attempted, whether or not
-                    // each POST succeeded.
-                    iniFile.IniWriteValue("parametre", "bakiyedate", DateTime.Now.ToString("yyyyMMdd HH:mm:ss"));
+                    // The watermark is advanced to the time the ERP was asked, after every row has
+                    // been attempted, whether or not each POST succeeded.
+                    iniFile.IniWriteValue("parametre", "bakiyedate", aktarimBaslangic.ToString("yyyyMMdd HH:mm:ss"));
                 }
 
             }
@@ -1064,6 +1067,7 @@ namespace service.nebim.britevan
                 proc.Parameters[0].Name = "date";
                 proc.Parameters[0].Value = date;
 
+                var aktarimBaslangic = DateTime.Now;
                 var nebimSonuc = _stok.StokKartiListesi(proc);
                 if (nebimSonuc.State)
                 {
@@ -1095,7 +1099,7 @@ namespace service.nebim.britevan
                     });
                     // Only this hourly run advances "tumbakiyedate". The 40-second run's watermark
                     // is separate.
-                    iniFile.IniWriteValue("parametre", "tumbakiyedate", DateTime.Now.ToString("yyyyMMdd HH:mm:ss"));
+                    iniFile.IniWriteValue("parametre", "tumbakiyedate", aktarimBaslangic.ToString("yyyyMMdd HH:mm:ss"));
                 }
 
             }

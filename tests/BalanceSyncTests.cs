@@ -7,11 +7,12 @@ namespace service.nebim.britevan.tests
     public class BalanceSyncTests
     {
         [Fact]
-        public void BalanceSync_SendsEachVariantsStockThenOnlyWhatChangedSince()
+        public void BalanceSync_SendsEachVariantsStockThenWhatChangedDuringTheRun()
         {
             using (var harness = new ServiceHarness())
             {
-                harness.RunBalanceSync();
+                harness.RunWhileErpChanges(harness.RunBalanceSync,
+                    () => harness.Erp.Products.First(p => (string)p["ItemCode"] == "GM3003")["BasePriceLastUpdatedDate"] = DateTime.Now);
 
                 Assert.Equal(7, harness.Hub.Quantities.Count);
                 Assert.Equal(10, harness.Hub.Quantities["TS1001-001-S"]);
@@ -21,7 +22,6 @@ namespace service.nebim.britevan.tests
                 Assert.Equal("", harness.Ini.IniReadValue("parametre", "tumbakiyedate"));
 
                 harness.Hub.Quantities.Clear();
-                harness.Erp.Products.First(p => (string)p["ItemCode"] == "GM3003")["BasePriceLastUpdatedDate"] = DateTime.Now;
                 harness.RunBalanceSync();
 
                 Assert.Equal(new[] { "GM3003-003-0" }, harness.Hub.Quantities.Keys);

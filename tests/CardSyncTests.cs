@@ -10,11 +10,12 @@ namespace service.nebim.britevan.tests
     public class CardSyncTests
     {
         [Fact]
-        public void CardSync_SendsCardsPhotosAndPlatformPricesThenOnlyWhatChangedSince()
+        public void CardSync_SendsCardsPhotosAndPlatformPricesThenWhatChangedDuringTheRun()
         {
             using (var harness = new ServiceHarness())
             {
-                harness.RunCardSync();
+                harness.RunWhileErpChanges(harness.RunCardSync,
+                    () => harness.Erp.Products.First(p => (string)p["ItemCode"] == "PN2002")["VariantLastUpdatedDate"] = DateTime.Now);
 
                 Assert.Equal(new[] { "TS1001", "PN2002", "GM3003" }, harness.Hub.Products.Keys);
                 var ids = harness.Hub.Products.Values.Select(p => (int)p["id"]).ToArray();
@@ -27,7 +28,6 @@ namespace service.nebim.britevan.tests
                 Assert.NotEqual("", harness.Ini.IniReadValue("parametre", "stokdate"));
 
                 harness.Hub.Products.Clear();
-                harness.Erp.Products.First(p => (string)p["ItemCode"] == "PN2002")["VariantLastUpdatedDate"] = DateTime.Now;
                 harness.RunCardSync();
 
                 Assert.Equal(new[] { "PN2002" }, harness.Hub.Products.Keys);

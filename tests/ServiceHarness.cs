@@ -9,6 +9,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.ServiceProcess;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -75,6 +76,18 @@ namespace service.nebim.britevan.tests
             typeof(Service1).GetMethod(handler, Members).Invoke(Service, new object[] { timer, null });
             Assert.True(SpinWait.SpinUntil(() => timer.Enabled, TimeSpan.FromSeconds(60)), handler + " did not finish");
             timer.Enabled = false;
+        }
+
+        /// <summary>
+        /// Runs a sync while the hub holds its answers for two seconds, and makes the change at the
+        /// ERP half a second in, after the sync has asked the ERP for its rows.
+        /// </summary>
+        public void RunWhileErpChanges(Action run, Action change)
+        {
+            var held = new ManualResetEventSlim();
+            Task.Run(() => { lock (Hub) { held.Set(); Thread.Sleep(500); change(); Thread.Sleep(1600); } });
+            held.Wait();
+            run();
         }
 
         /// <summary>
