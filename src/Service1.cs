@@ -510,16 +510,16 @@ namespace service.nebim.britevan
                                     f.ItemList.ToList().ForEach(s =>
                                     {
 
-                                        // ErpKod must be "ItemCode-ColorCode", for example
-                                        // "ABC123-RED" gives ItemCode "ABC123" and ColorCode
-                                        // "RED". A code with no '-' throws here, and the order is
-                                        // marked with status 6. The size dimension is always sent
-                                        // empty.
+                                        // ErpKod is "ItemCode-ColorCode-Size", as the balance
+                                        // sync sends it, for example "ABC123-RED-M" gives ItemCode
+                                        // "ABC123", ColorCode "RED" and size "M". A code with no
+                                        // '-' throws here, and the order is marked with status 6.
+                                        // A missing size, or the "0" of an empty one, is sent empty.
                                         var lns = new Line()
                                         {
                                             ColorCode = s.ErpKod.Split('-')[1],
                                             ItemCode = s.ErpKod.Split('-')[0],
-                                            ItemDim1Code = "",
+                                            ItemDim1Code = s.ErpKod.Split('-').Skip(2).FirstOrDefault(d => d != "0") ?? "",
                                             Qty1 = Convert.ToInt32(s.quantity),
                                             LDisRate1 = 0,
                                             PriceVI = Convert.ToDouble(s.sellerInvoiceAmount),

@@ -67,8 +67,9 @@ namespace stubs
             if (!Customers.ContainsKey((string)order["CustomerCode"] ?? ""))
                 return (400, "Cari bulunamadı: " + order["CustomerCode"]);
             foreach (JToken line in order["Lines"] ?? new JArray())
-                if (!Products.Any(p => (string)p["ItemCode"] == (string)line["ItemCode"] && (string)p["ColorCode"] == (string)line["ColorCode"]))
-                    return (400, "Ürün bulunamadı: " + line["ItemCode"] + "-" + line["ColorCode"]);
+                if (!Products.Any(p => (string)p["ItemCode"] == (string)line["ItemCode"] && (string)p["ColorCode"] == (string)line["ColorCode"]
+                        && (string)p["ItemDim1Code"] == ((string)line["ItemDim1Code"] ?? "")))
+                    return (400, "Ürün bulunamadı: " + line["ItemCode"] + "-" + line["ColorCode"] + "-" + line["ItemDim1Code"]);
             string number = (string)order["DocumentNumber"] ?? "";
             if (Orders.ContainsKey(number)) return (400, "Belge zaten var");
             Orders[number] = order;

@@ -22,7 +22,7 @@ namespace service.nebim.britevan.tests
                 Assert.Equal(new[] { "5301112233", "5302223344", "5303334455" }, harness.Erp.Customers.Keys);
                 var order = harness.Erp.Orders["C00000000001002"];
                 Assert.Equal("5302223344", (string)order["CustomerCode"]);
-                Assert.Equal(new[] { "PN2002/002", "GM3003/003" }, order["Lines"].Select(l => l["ItemCode"] + "/" + l["ColorCode"]));
+                Assert.Equal(new[] { "PN2002/002/32", "GM3003/003/" }, order["Lines"].Select(l => l["ItemCode"] + "/" + l["ColorCode"] + "/" + l["ItemDim1Code"]));
                 Assert.Equal(3, harness.Erp.Orders.Count);
                 Assert.Equal(new[] { 5, 5, 5 }, Statuses(harness));
             }
