@@ -843,7 +843,8 @@ namespace service.nebim.britevan
 
                                 //Variant
                                 product.stockItem = new List<service.nebim.britevan.api.item.dto.StockItem>();
-                                // Each ERP row becomes one size variant. An empty size is sent as
+                                // Each ERP row becomes one size variant, with the balance sync's
+                                // "ItemCode-Color-Size" as its stock code. An empty size is sent as
                                 // "0", and a null stock level as 0.
                                 f.ToList().ForEach(i =>
                                 {
@@ -856,7 +857,7 @@ namespace service.nebim.britevan
                                     product.stockItem.Add(new service.nebim.britevan.api.item.dto.StockItem
                                     {
                                         ItemGuid = Guid.NewGuid().ToString(),
-                                        sellerStockCode = string.Format("{0}-{1}", i.ItemCode, i.ItemDim1Code),
+                                        sellerStockCode = string.Format("{0}-{1}-{2}", i.ItemCode, i.ColorCode, i.ItemDim1Code),
                                         currencyAmount = SatisFiyati,
                                         displayPrice = indirimliFiyat,
                                         oldOptionPrice = "0",

@@ -69,12 +69,18 @@ namespace service.nebim.britevan.tests
             {
                 using (var harness = new ServiceHarness())
                 {
+                    var otherColour = (JObject)harness.Erp.Products[0].DeepClone();
+                    otherColour["ColorCode"] = "002";
+                    harness.Erp.Products.Add(otherColour);
+
                     harness.RunCardSync();
 
                     Assert.Equal(category, (string)harness.Hub.Products["TS1001"]["category"][0]["name"]);
+                    Assert.Equal(new[] { "TS1001-001-S", "TS1001-001-M", "TS1001-001-L", "TS1001-002-S" },
+                        harness.Hub.Products["TS1001"]["stockItem"].Select(s => (string)s["sellerStockCode"]));
                     Assert.DoesNotContain("XX9009", harness.Hub.Products.Keys);
                     JToken variant = harness.Hub.Products["GM3003"]["stockItem"].Single();
-                    Assert.Equal("GM3003-0", (string)variant["sellerStockCode"]);
+                    Assert.Equal("GM3003-003-0", (string)variant["sellerStockCode"]);
                     Assert.Equal("0", (string)variant["stockItemAttribute"][0]["value"]);
                 }
             }
