@@ -8,14 +8,13 @@ namespace service.nebim.britevan
         public static void LogKaydet(string hata, Int32 hataId = 0, EventLogEntryType err = EventLogEntryType.Error)
         {
             string kaynak = "Service.Nebim.Britevan";
-            string gameCode = "Application";
-            string logDescription = hata;
+            string logAdi = "Application";
 
             // Creating an event source needs administrative rights; once the source exists, later
             // writes only need permission to write to the Application log.
-            if (!EventLog.SourceExists(kaynak)) EventLog.CreateEventSource(kaynak, gameCode);
+            if (!EventLog.SourceExists(kaynak)) EventLog.CreateEventSource(kaynak, logAdi);
 
-            EventLog.WriteEntry(kaynak, logDescription, err, hataId);
+            EventLog.WriteEntry(kaynak, hata, err, hataId);
         }
     }
 }
