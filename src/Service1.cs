@@ -64,7 +64,7 @@ namespace service.nebim.britevan
         public static bool n11ProPlatformFiyatAktarim = ConfigurationManager.AppSettings["n11ProPlatformFiyatAktarim"] == "1" ? true : false;
         public static int n11ProPlatformId = Convert.ToInt32(ConfigurationManager.AppSettings["n11ProPlatformId"]);
         public static int n11ProApiId = Convert.ToInt32(ConfigurationManager.AppSettings["n11ProApiId"]);
-        public static string n11ProFiyati = Convert.ToString(ConfigurationManager.AppSettings["n11ProFiyati"]);
+        public static string n11ProFiyati = ConfigurationManager.AppSettings["n11ProFiyati"];
 
         public static bool resimAktarim = ConfigurationManager.AppSettings["resimAktarim"] == "1" ? true : false;
 
@@ -137,7 +137,7 @@ namespace service.nebim.britevan
                 _tmrStokKartiAktarim = new System.Timers.Timer();
                 // Product cards are pushed every 90 seconds after the previous run ends. Unlike
                 // the order timer, this interval is not configurable.
-                _tmrStokKartiAktarim.Interval = Convert.ToInt32(90000);
+                _tmrStokKartiAktarim.Interval = 90000;
                 _tmrStokKartiAktarim.AutoReset = true;
                 _tmrStokKartiAktarim.Enabled = true;
                 _tmrStokKartiAktarim.Start();
@@ -153,7 +153,7 @@ namespace service.nebim.britevan
                 _tmrStokBakiyeAktarim = new System.Timers.Timer();
                 // This is the incremental balance push, every 40 seconds. It resumes from the
                 // "bakiyedate" watermark.
-                _tmrStokBakiyeAktarim.Interval = Convert.ToInt32(40000);
+                _tmrStokBakiyeAktarim.Interval = 40000;
                 _tmrStokBakiyeAktarim.AutoReset = true;
                 _tmrStokBakiyeAktarim.Enabled = true;
                 _tmrStokBakiyeAktarim.Start();
