@@ -848,8 +848,7 @@ namespace service.nebim.britevan
                                 // "0", and a null stock level as 0.
                                 f.ToList().ForEach(i =>
                                 {
-                                    int _envanter = 0;
-                                    _envanter = i.Envanter == null ? 0 : (int)i.Envanter;
+                                    int _envanter = i.Envanter == null ? 0 : (int)i.Envanter;
                                     if (string.IsNullOrEmpty(i.ItemDim1Code))
                                     {
                                         i.ItemDim1Code = "0";
@@ -1011,8 +1010,7 @@ namespace service.nebim.britevan
                         // The list is cleared for every row, so each POST carries exactly one
                         // variant. The Count check that follows is therefore always true.
                         sendSiteProductId.Clear();
-                        int envanter = 0;
-                        envanter = f.Envanter == null ? 0 : (int)f.Envanter;
+                        int envanter = f.Envanter == null ? 0 : (int)f.Envanter;
                         if (string.IsNullOrEmpty(f.ItemDim1Code))
                         {
                             f.ItemDim1Code = "0";
@@ -1077,8 +1075,7 @@ namespace service.nebim.britevan
                     stokListesi.ForEach(f =>
                     {
                         sendSiteProductId.Clear();
-                        int envanter = 0;
-                        envanter = f.Envanter == null ? 0 : (int)f.Envanter;
+                        int envanter = f.Envanter == null ? 0 : (int)f.Envanter;
                         if (string.IsNullOrEmpty(f.ItemDim1Code))
                         {
                             f.ItemDim1Code = "0";
