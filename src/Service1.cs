@@ -426,10 +426,10 @@ namespace service.nebim.britevan
         {
             try
             {
-                var n11Mysipsfl = DownloadJson(apiOrderUrl, "api/firma/" + apiFirmaKey + "/orders/0/10/2", "");
-                var myipsfl = DownloadJson(apiOrderUrl, "api/firma/" + apiFirmaKey + "/orders/0/10/6", "");
-                OrderIslem(n11Mysipsfl);
-                OrderIslem(myipsfl);
+                var bekleyenSiparisler = DownloadJson(apiOrderUrl, "api/firma/" + apiFirmaKey + "/orders/0/10/2", "");
+                var hataliSiparisler = DownloadJson(apiOrderUrl, "api/firma/" + apiFirmaKey + "/orders/0/10/6", "");
+                OrderIslem(bekleyenSiparisler);
+                OrderIslem(hataliSiparisler);
             }
             catch (Exception ex)
             {
