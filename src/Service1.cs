@@ -1003,13 +1003,13 @@ namespace service.nebim.britevan
                 var nebimSonuc = _stok.StokKartiListesi(proc);
                 if (nebimSonuc.State)
                 {
-                    List<QuantityUpdate> sendSiteProductId = new List<QuantityUpdate>();
+                    List<QuantityUpdate> quantityUpdates = new List<QuantityUpdate>();
                     var stokListesi = JsonConvert.DeserializeObject<List<ProductPriceAndInventoryDTO>>(Convert.ToString(nebimSonuc.Data));
                     stokListesi.ForEach(f =>
                     {
                         // The list is cleared for every row, so each POST carries exactly one
                         // variant. The Count check that follows is therefore always true.
-                        sendSiteProductId.Clear();
+                        quantityUpdates.Clear();
                         int envanter = f.Envanter == null ? 0 : (int)f.Envanter;
                         if (string.IsNullOrEmpty(f.ItemDim1Code))
                         {
@@ -1018,12 +1018,12 @@ namespace service.nebim.britevan
                         // The balance key is "ItemCode-Color-Size", with an empty size sent as
                         // "0". For example, "ABC123-RED-0".
                         string _erpKod = string.Format("{0}-{1}-{2}", f.ItemCode, f.ColorCode, f.ItemDim1Code);
-                        sendSiteProductId.Add(new QuantityUpdate() { ErpKod = _erpKod, quantity = envanter });
-                        if (sendSiteProductId.Count > 0)
+                        quantityUpdates.Add(new QuantityUpdate() { ErpKod = _erpKod, quantity = envanter });
+                        if (quantityUpdates.Count > 0)
                         {
                             try
                             {
-                                var json = JsonConvert.SerializeObject(sendSiteProductId);
+                                var json = JsonConvert.SerializeObject(quantityUpdates);
                                 string res = UploadJson(apiItemUrl, "api/firma/" + apiFirmaKey + "/product/erp/quantity/update", json);
                             }
                             catch (Exception ex)
@@ -1070,23 +1070,23 @@ namespace service.nebim.britevan
                 var nebimSonuc = _stok.StokKartiListesi(proc);
                 if (nebimSonuc.State)
                 {
-                    List<QuantityUpdate> sendSiteProductId = new List<QuantityUpdate>();
+                    List<QuantityUpdate> quantityUpdates = new List<QuantityUpdate>();
                     var stokListesi = JsonConvert.DeserializeObject<List<ProductPriceAndInventoryDTO>>(Convert.ToString(nebimSonuc.Data));
                     stokListesi.ForEach(f =>
                     {
-                        sendSiteProductId.Clear();
+                        quantityUpdates.Clear();
                         int envanter = f.Envanter == null ? 0 : (int)f.Envanter;
                         if (string.IsNullOrEmpty(f.ItemDim1Code))
                         {
                             f.ItemDim1Code = "0";
                         }
                         string _erpKod = string.Format("{0}-{1}-{2}", f.ItemCode, f.ColorCode, f.ItemDim1Code);
-                        sendSiteProductId.Add(new QuantityUpdate() { ErpKod = _erpKod, quantity = envanter });
-                        if (sendSiteProductId.Count > 0)
+                        quantityUpdates.Add(new QuantityUpdate() { ErpKod = _erpKod, quantity = envanter });
+                        if (quantityUpdates.Count > 0)
                         {
                             try
                             {
-                                var json = JsonConvert.SerializeObject(sendSiteProductId);
+                                var json = JsonConvert.SerializeObject(quantityUpdates);
                                 string res = UploadJson(apiItemUrl, "api/firma/" + apiFirmaKey + "/product/erp/quantity/update", json);
                             }
                             catch (Exception ex)
