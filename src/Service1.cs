@@ -662,7 +662,7 @@ namespace service.nebim.britevan
                         {
                             ProductDTO product = new ProductDTO();
                             double SatisFiyati=0;
-                            double OldOptionFiyati=0;
+                            double platformFiyati=0;
                             double indirimliFiyat = 0;
 
                             // Settings that fail to parse become 0, so a bad percentage means no
@@ -707,16 +707,16 @@ namespace service.nebim.britevan
                                 switch (n11ProFiyati)
                                 {
                                     case "SatisFiyat1":
-                                        OldOptionFiyati = n11ProFiyat1;
+                                        platformFiyati = n11ProFiyat1;
                                         break;
                                     case "SatisFiyat2":
-                                        OldOptionFiyati = n11ProFiyat2;
+                                        platformFiyati = n11ProFiyat2;
                                         break;
                                     case "SatisFiyat3":
-                                        OldOptionFiyati = n11ProFiyat3;
+                                        platformFiyati = n11ProFiyat3;
                                         break;
                                     case "SatisFiyat4":
-                                        OldOptionFiyati = n11ProFiyat4;
+                                        platformFiyati = n11ProFiyat4;
                                         break;
                                 }
 
@@ -746,12 +746,12 @@ namespace service.nebim.britevan
                                 if (nebimUrunSatisFiyatiKdvDahilMi)
                                 {
                                     SatisFiyati = SatisFiyati * (1 + (fiyatArtis / 100));
-                                    OldOptionFiyati = OldOptionFiyati * (1 + (fiyatArtis / 100));
+                                    platformFiyati = platformFiyati * (1 + (fiyatArtis / 100));
                                 }
                                 else
                                 {
                                     SatisFiyati = SatisFiyati * (1 + (vat / 100)) * (1 + (fiyatArtis / 100));
-                                    OldOptionFiyati = OldOptionFiyati * (1 + (vat / 100)) * (1 + (fiyatArtis / 100));
+                                    platformFiyati = platformFiyati * (1 + (vat / 100)) * (1 + (fiyatArtis / 100));
                                 }
 
                                 // The shipping fee is added after the multipliers. For example, a
@@ -932,8 +932,8 @@ namespace service.nebim.britevan
                                         dto.itemGuid = Guid.Parse(stok.ItemGuid);
                                         dto.platformID = n11ProPlatformId;
                                         dto.apiID = n11ProApiId;
-                                        dto.fiyat = (decimal?)OldOptionFiyati;
-                                        dto.gorunenFiyat = (decimal?)OldOptionFiyati;
+                                        dto.fiyat = (decimal?)platformFiyati;
+                                        dto.gorunenFiyat = (decimal?)platformFiyati;
                                         dto.indirimTutar = null;
                                         dto.yayinlanabilir = true;
                                         dto.affiliateOption = false;
