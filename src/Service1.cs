@@ -214,7 +214,7 @@ namespace service.nebim.britevan
         }
         #endregion
 
-        #region << US FAZRLI BAKIYE AKTARIM>>
+        #region <<STOK BAKIYE AKTARIM>>
         void _tmrStokBakiyeAktarim_Elapsed(object sender, ElapsedEventArgs e)
         {
             _tmrStokBakiyeAktarim.Enabled = false;
